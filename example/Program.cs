@@ -2,7 +2,6 @@ using System;
 
 namespace VelraRia
 {
-    // Does a COM client's part: Example PDF [REASON] [LOCATION]
     static class Program
     {
         [STAThread]

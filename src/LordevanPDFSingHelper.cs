@@ -132,6 +132,7 @@ namespace VelraRia
                 bResult = true;
                 m_sSigned_PDFFile = oForm.PDFSingedFile;
             }
+            oForm.Dispose();
             return bResult;
         }
     }

@@ -9,7 +9,6 @@ using Xunit;
 
 public class SignPDFTests
 {
-    // Signs a new two-page PDF, pressing Sign or Cancel once the dialog is idle.
     private static bool Sign(LordevanPDFSingHelper oHelper, bool bAccept)
     {
         string sPDF = Path.GetTempFileName() + ".pdf";
@@ -23,11 +22,13 @@ public class SignPDFTests
         oDocument.Close();
         oStream.Close();
         oHelper.PDFFileNameWithPath = sPDF;
+        Form1 oShown = null;
         EventHandler oPress = (s, e) => Application.OpenForms.OfType<Form1>().ToList()
-            .ForEach(oForm => (bAccept ? oForm.AcceptButton : oForm.CancelButton).PerformClick());
+            .ForEach(oForm => { oShown = oForm; (bAccept ? oForm.AcceptButton : oForm.CancelButton).PerformClick(); });
         Application.Idle += oPress;
         bool bResult = oHelper.SignPDF();
         Application.Idle -= oPress;
+        Assert.True(oShown.IsDisposed);
         return bResult;
     }
 
